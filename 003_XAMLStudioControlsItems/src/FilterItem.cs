@@ -8,6 +8,7 @@ using XAMLStudioControls.Enums;
 using XAMLIconStudio.ViewModel.Enums;
 using System.Diagnostics;
 using System.Xml.Linq;
+using XAMLStudioControls.Config;
 
 namespace XAMLStudioControls.Items
 {

@@ -198,10 +198,10 @@ namespace XAMLIconStudio.Utilities
                     fileSearchPattern += @"*";
                 }
             }
-            // Each '*' becomes one [\w\s] and each '?' becomes one \w, so "*ho?e*" turns into
-            // "[\w\s]ho\we[\w\s]". The regex is not anchored and may match anywhere in the name
-            // without its extension.
-            var regex = fileSearchPattern.Replace("*", @"[\w\s]").Replace("?", @"\w");
+            // Each '*' becomes any run of [\w\s] and each '?' becomes one \w, so "*ho?e*" turns
+            // into "[\w\s]*ho\we[\w\s]*". The regex is not anchored and may match anywhere in the
+            // name without its extension.
+            var regex = fileSearchPattern.Replace("*", @"[\w\s]*").Replace("?", @"\w");
             foreach (var directory in directories)
             {
                 var files = Directory.GetFiles(directory, fileSearchPattern, SearchOption.AllDirectories);
@@ -290,6 +290,7 @@ namespace XAMLIconStudio.Utilities
                             Log.ErrorFormat("The archive entry <{0}> lies outside of <{1}> and is skipped", entry.FileName, destinationFilePath);
                             continue;
                         }
+                        Directory.CreateDirectory(Path.GetDirectoryName(entryPath));
                         switch (extension.ToLower())
                         {
                             // A .xaml entry is buffered whole in memory and stored encrypted,

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Xaml;
+using XAMLIconStudio.Utilities;
 
 namespace XAMLIconStudio.ViewModel
 {
@@ -97,7 +98,7 @@ namespace XAMLIconStudio.ViewModel
                 // The file is read only while no XAML is cached; later builds reuse it.
                 if (string.IsNullOrEmpty(Xaml))
                 {
-                    Xaml = DataInterface.GetIconByOptionsFileName(Path);
+                    Xaml = IconItemFileLoader.LoadAndDecode(Path);
                 }
                 if (string.IsNullOrEmpty(Xaml))
                     return;
@@ -158,7 +159,7 @@ namespace XAMLIconStudio.ViewModel
 
             if (string.IsNullOrEmpty(Xaml))
             {
-                Xaml = DataInterface.GetIconByOptionsFileName(Path);
+                Xaml = IconItemFileLoader.LoadAndDecode(Path);
             }
             if (string.IsNullOrEmpty(Xaml))
                 return null;

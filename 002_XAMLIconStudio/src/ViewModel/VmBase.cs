@@ -1,4 +1,3 @@
-using Lorvinor.BitmapHelper;
 using XAMLIconStudio.ViewModel.Enums;
 
 namespace XAMLIconStudio.ViewModel {

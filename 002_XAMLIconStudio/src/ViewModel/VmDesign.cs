@@ -7,12 +7,10 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using GalaSoft.MvvmLight.Command;
-using IconLib;
 using XAMLIconStudio.Properties;
+using XAMLIconStudio.Utilities;
 using XAMLIconStudio.View;
-using XAMLIconStudio.ViewModel.DAL;
 using XAMLIconStudio.ViewModel.Enums;
-using XAMLIconStudio.ViewModel.XAMLIconConverter;
 using XAMLStudioControls.Enums;
 using XAMLStudioControls.Items;
 
@@ -1442,7 +1440,10 @@ namespace XAMLIconStudio.ViewModel
                 }
 
                 RaisePropertyChanging(SelectedFilterPropertyName);
+                // An editable filter keeps its edits; the new filter's settings are then loaded.
+                if (selectedFilter != null && IsEnabledFilter) selectedFilter.Save();
                 selectedFilter = value;
+                value.Activate();
                 // Default filters cannot be reset, and they are not enabled for editing. Every
                 // other filter type shows the reset button and is enabled. Both values are set
                 // before SelectedFilter is raised, so bindings see a consistent state.
@@ -1938,12 +1939,12 @@ namespace XAMLIconStudio.ViewModel
         #region Creates
 
         /// <summary>
-        /// Builds an IconItem from the metadata that IconHelper reads for the given XAML path. Both
+        /// Builds an IconItem for the given XAML path, or none for an empty path. Both
         /// lazy symbol getters come here whenever their cached item is missing or has no path.
         /// </summary>
         IconItem CreateIconWithMetadata(string filename, bool decrypt)
         {
-            IconItem icon = IconHelper.GetMetadataFromXamlPath(filename);
+            IconItem icon = string.IsNullOrEmpty(filename) ? null : IconItemFileLoader.ParseIconItemFile(filename);
             return icon;
         }
         #endregion

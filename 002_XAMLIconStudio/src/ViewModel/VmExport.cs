@@ -9,7 +9,6 @@ using XAMLStudioControls.Items;
 using XAMLStudioControls.Enums;
 using XAMLIconStudio.ViewModel.Enums;
 using GalaSoft.MvvmLight.Command;
-using XAMLStudioControls.Utilities.Xml2Objects;
 
 namespace XAMLIconStudio.ViewModel
 {

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Command;
+using XAMLIconStudio.Utilities;
 
 namespace XAMLIconStudio.ViewModel {
     public class VmSearchAndTheme : VmBase {
@@ -173,7 +174,7 @@ namespace XAMLIconStudio.ViewModel {
                     // and the styles reload.
                     if (ea.Value != null) {
                         var localDir = ea.Value as string;
-                        localDir = OperationsOfFileListAndDirectoryList.CorrectFolderPath(localDir);
+                        localDir = IconItemFileLoader.MutateSvgDirectory(localDir);
                         XamlDirectory = localDir;
                     }
                 });
@@ -224,8 +225,7 @@ namespace XAMLIconStudio.ViewModel {
                         // continues.
                         bool getItemFirst = true;
 
-                        // Only styles from the local store are enumerated with canDelete set.
-                        foreach (var iconItem in OperationsOfFileListAndDirectoryList.GetItemsInDiretory(LocalDirectory,canDelete:true)) {
+                        foreach (var iconItem in IconItemFileLoader.GetIconItemFiles(LocalDirectory)) {
                                 uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
                                     this.Styles.Add(iconItem);
                                     if (getItemFirst) {
@@ -241,7 +241,7 @@ namespace XAMLIconStudio.ViewModel {
                         // Set inside a synchronous Invoke, so it is current by the check below.
                         bool isAddIcon = false;
 
-                        foreach (var iconItem in OperationsOfFileListAndDirectoryList.GetItemsInDiretory(this.XamlDirectory)) {
+                        foreach (var iconItem in IconItemFileLoader.GetIconItemFiles(this.XamlDirectory)) {
                             uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
                                 this.Styles.Add(iconItem);
                                 isAddIcon = true;
@@ -251,7 +251,7 @@ namespace XAMLIconStudio.ViewModel {
                         // Subfolders are scanned only when the picked folder itself yields no
                         // styles.
                         if (!isAddIcon) {
-                            foreach (var iconItem in OperationsOfFileListAndDirectoryList.GetSubItemsInDiretory(this.XamlDirectory)) {
+                            foreach (var iconItem in IconItemFileLoader.GetIconItemFiles(this.XamlDirectory, huntSubDirectories: true)) {
                                 uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
                                     this.Styles.Add(iconItem);
                                 })
@@ -305,11 +305,11 @@ namespace XAMLIconStudio.ViewModel {
                         // Any style outside the picked folder has its folder path corrected before
                         // its items are loaded.
                         if (string.IsNullOrEmpty(this.XamlDirectory) || currentStyle != this.XamlDirectory) {
-                            currentStyle = PathOperations.CorrectFolderPath(1,currentStyle);
+                            currentStyle = Extension.AppendStyleSuffix(1,currentStyle);
                         }
 
                         bool getItemFirst = true;
-                        foreach (var s in OperationsOfFileListAndDirectoryList.LoadItems(currentStyle)) {
+                        foreach (var s in IconItemFileLoader.GetIconItemDirectories(currentStyle)) {
                             uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
                                 this.Items.Add(s);
                                 if (getItemFirst) {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
+using XAMLIconStudio.Utilities;
 
 namespace XAMLIconStudio.ViewModel.Converter {
     /// <summary>
@@ -23,7 +24,9 @@ namespace XAMLIconStudio.ViewModel.Converter {
             // Only the directory is used, e.g. "C:\Icons\a.svg" gives "C:\Icons".
             var dir = Path.GetDirectoryName((string)values[0]);
             string ischeckedItemFilePath = values[1] == null ? null : (string)values[1];
-            return IconItemHelper.CreateIconItemsFromPath(dir, ischeckedItemFilePath);
+            var items = IconItemFileLoader.GetIconItemFiles(dir, "*");
+            items.ForEach(i => i.IsSelected = i.Path == ischeckedItemFilePath);
+            return items;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture) {

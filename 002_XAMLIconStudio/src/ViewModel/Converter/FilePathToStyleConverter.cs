@@ -12,8 +12,8 @@ namespace XAMLIconStudio.ViewModel.Converter {
             var dir = Path.GetDirectoryName((string)values[0]);
             string ischeckedItemFilePath = values[1] == null ? null : (string)values[1];
 
-            // A suffix with 1 is appended unless a checked path is given and it equals this
-            // directory.
+            // The folder one level up, the style of a theme folder, is named unless a checked path
+            // is given and it equals this directory.
             if(string.IsNullOrEmpty(ischeckedItemFilePath) || ischeckedItemFilePath != dir) {
                 dir = Extension.AppendStyleSuffix(1, dir);
             }

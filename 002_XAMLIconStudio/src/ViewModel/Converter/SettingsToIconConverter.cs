@@ -7,8 +7,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using XAMLIconStudio.ViewModel.Enums;
-using Lorvaren.VectorGraphic.Items;
-using XAMLIconStudio.HashKeys;
 using XAMLStudioControls.Enums;
 using XAMLStudioControls.Items;
 

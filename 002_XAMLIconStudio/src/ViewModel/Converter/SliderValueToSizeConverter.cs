@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
-using Lorvaren.VectorGraphic.Items;
 using XAMLStudioControls.Items;
 
 namespace XAMLIconStudio.ViewModel.Converter

@@ -11,7 +11,7 @@ namespace XAMLIconStudio.ViewModel.Converter
     {
         /// <summary>
         /// Needs exactly three non-null values: the slider value, a unit string for
-        /// ImageHelper.GetPixelSize, and the Viewbox to resize.
+        /// Extension.GetIconSize, and the Viewbox to resize.
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
@@ -24,7 +24,7 @@ namespace XAMLIconStudio.ViewModel.Converter
                 return Binding.DoNothing;
             }
 
-            double mm = ImageHelper.GetPixelSize((double)values[0], (string)values[1]);
+            double mm = Extension.GetIconSize((double)values[0], (string)values[1]);
             // The bound Viewbox itself is resized and returned, so the change shows wherever that
             // instance is displayed.
             var viewbox = (Viewbox)values[2];

@@ -18,7 +18,7 @@ namespace XAMLIconStudio.ViewModel.Converter
             if (values.Count() != 6 ||
                 !(values[0] is int) ||
                 !(values[1] == null || values[1] is string) ||
-                !(values[2] == null || values[2] is Lorvaren.VectorGraphic.Items.IconItem) ||
+                !(values[2] == null || values[2] is IconItem) ||
                 !(values[3] is double) ||
                 !(values[4] is double)
                 )
@@ -68,7 +68,7 @@ namespace XAMLIconStudio.ViewModel.Converter
                     return vb;
 
                 case ViewModel.Enums.OverlayType.Symbol:
-                    Lorvaren.VectorGraphic.Items.IconItem symbol = (Lorvaren.VectorGraphic.Items.IconItem)values[2];
+                    IconItem symbol = (IconItem)values[2];
                     Viewbox clone = symbol.Clone();
                     
                     // A null clone keeps the previous overlay.
