@@ -136,6 +136,9 @@ namespace XAMLIconStudio.ViewModel {
                     if(addedItems.Count==0)return;
                     var iconItem = addedItems[0] as IconItem; ;
                     SelectedStyle = iconItem;
+                    // The picked style is selected again at the next start.
+                    XAMLIconStudio.Properties.Settings.Default.ThemeSelectedStyle = iconItem.Path;
+                    XAMLIconStudio.Properties.Settings.Default.Save();
                     if (e.RemovedItems != null) {
                         if (e.RemovedItems.Count > 0) {
                             // The foreach cast assumes every removed item is an IconItem; any
