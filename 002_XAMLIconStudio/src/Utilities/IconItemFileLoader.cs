@@ -303,7 +303,8 @@ namespace XAMLIconStudio.Utilities
                                 }
                                 break;
 
-                            case DecryptionExtension:
+                            // The extension is compared lower-cased, like the switch value.
+                            case string lowered when lowered == DecryptionExtension.ToLower():
                                 using (var byteStream = new MemoryStream())
                                 {
                                     entry.Extract(byteStream);
