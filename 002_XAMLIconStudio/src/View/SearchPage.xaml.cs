@@ -57,7 +57,7 @@ namespace XAMLIconStudio.View
         /// Lets the user pick a folder, starting at the one in Value. Value becomes the picked
         /// folder, or null when the dialog is cancelled.
         /// </summary>
-        private static void BrowseFolder(VmEventArgs args)
+        internal static void BrowseFolder(VmEventArgs args)
         {
             using (var dialog = new System.Windows.Forms.FolderBrowserDialog())
             {

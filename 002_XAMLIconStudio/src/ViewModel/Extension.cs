@@ -37,13 +37,14 @@ namespace XAMLIconStudio.ViewModel
         }
 
         /// <summary>
-        /// The folder the given number of levels up, e.g. the style folder of a theme folder.
+        /// The folder the given number of levels up, e.g. the style folder of a theme folder; a
+        /// root folder stays as it is.
         /// </summary>
         public static string AppendStyleSuffix(int levels, string directory)
         {
             for (int i = 0; i < levels && !string.IsNullOrEmpty(directory); i++)
             {
-                directory = Path.GetDirectoryName(directory);
+                directory = Path.GetDirectoryName(directory) ?? directory;
             }
             return directory;
         }

@@ -1939,12 +1939,12 @@ namespace XAMLIconStudio.ViewModel
         #region Creates
 
         /// <summary>
-        /// Builds an IconItem for the given XAML path, or none for an empty path. Both
+        /// Builds an IconItem for the given XAML path; an empty path gives one without a path. Both
         /// lazy symbol getters come here whenever their cached item is missing or has no path.
         /// </summary>
         IconItem CreateIconWithMetadata(string filename, bool decrypt)
         {
-            IconItem icon = string.IsNullOrEmpty(filename) ? null : IconItemFileLoader.ParseIconItemFile(filename);
+            IconItem icon = IconItemFileLoader.ParseIconItemFile(filename);
             return icon;
         }
         #endregion

@@ -41,7 +41,7 @@ namespace XAMLIconStudio.ViewModel
 		public const string PNGDPIXPropertyName = "PNGDPIX";
 		public const string PNGSmoothingPropertyName = "PNGSmoothing";
 		public const string PNGInterlacedPropertyName = "PNGInterlaced";
-		public const string PNGSelectedOsPropertyName = "PNGSelectedOS";
+		public const string PNGSelectedOsPropertyName = "PNGSelectedOs";
 		public const string PNGSelectedIconCategoryPropertyName = "PNGSelectedIconCategory";
 		public const string PNGSettingsVisibilityPropertyName = "PNGSettingsVisibility";
 		public const string XAMLSettingsVisibilityPropertyName = "XAMLSettingsVisibility";

@@ -85,7 +85,9 @@ namespace XAMLIconStudio.ViewModel
                 _selectedPageIndex = value;
                 RaisePropertyChanged(SelectedPageIndexPropertyName);
                 if (value == 2) VmDesign.Items = VmIconSelection.Items.ToList();
-                if (value == 3) VmExport.Items = VmIconSelection.Items.ToList();
+                if (value != 3) return;
+                VmExport.Items = VmIconSelection.Items.ToList();
+                VmExport.NotifyPropertyChanged("SelectedItems");
             }
         }
 
