@@ -22,7 +22,6 @@ namespace XAMLIconStudio.View
         public DesignPage()
         {
             InitializeComponent();
-            DataContextChanged += OnDataContextChanged;
 
             string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Forms");
             if (!Directory.Exists(folder))
@@ -40,26 +39,10 @@ namespace XAMLIconStudio.View
         }
 
         /// <summary>
-        /// Moves the VmEvent subscription from the old view model to the new one.
-        /// </summary>
-        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
-        {
-            if (e.OldValue is VmDesign oldVm)
-            {
-                oldVm.VmEvent -= OnVmEvent;
-            }
-
-            if (e.NewValue is VmDesign newVm)
-            {
-                newVm.VmEvent += OnVmEvent;
-            }
-        }
-
-        /// <summary>
         /// Focuses or reads a named text box, or lets the user pick an icon file for the overlay
         /// or the background (Value becomes the icon, or null when cancelled).
         /// </summary>
-        private void OnVmEvent(object sender, VmEventArgs e)
+        internal void OnVmEvent(object sender, VmEventArgs e)
         {
             switch (e.Action)
             {

@@ -13,31 +13,13 @@ namespace XAMLIconStudio.View
         public ExportPage()
         {
             InitializeComponent();
-            DataContextChanged += OnDataContextChanged;
-        }
-
-        /// <summary>
-        /// Moves the VmEvent subscription from the old view model to the new one.
-        /// </summary>
-        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
-        {
-            var oldVm = e.OldValue as VmBase;
-            if (oldVm != null)
-            {
-                oldVm.VmEvent -= OnVmEvent;
-            }
-            var newVm = e.NewValue as VmBase;
-            if (newVm != null)
-            {
-                newVm.VmEvent += OnVmEvent;
-            }
         }
 
         /// <summary>
         /// BrowseFolder: lets the user pick a folder, starting at the one passed in Value. Value
         /// becomes the chosen folder, or null when the dialog is cancelled.
         /// </summary>
-        private void OnVmEvent(object sender, VmEventArgs args)
+        internal void OnVmEvent(object sender, VmEventArgs args)
         {
             if (args.Action != VmEventAction.BrowseFolder)
             {

@@ -12,6 +12,18 @@ namespace XAMLIconStudio.View
         public MainWindow()
         {
             InitializeComponent();
+            DataContextChanged += OnDataContextChanged;
+        }
+
+        /// <summary>
+        /// The pages answer what their view models ask of the view.
+        /// </summary>
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            var vm = (VmMain)e.NewValue;
+            vm.VmSearchAndTheme.VmEvent += Search.OnVmEvent;
+            vm.VmDesign.VmEvent += Design.OnVmEvent;
+            vm.VmExport.VmEvent += Export.OnVmEvent;
         }
 
         private void About_Click(object sender, RoutedEventArgs e)

@@ -14,30 +14,12 @@ namespace XAMLIconStudio.View
         public SearchPage()
         {
             InitializeComponent();
-            DataContextChanged += OnDataContextChanged;
-        }
-
-        /// <summary>
-        /// Moves the VmEvent subscription from the old view model to the new one.
-        /// </summary>
-        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
-        {
-            var oldVm = e.OldValue as VmSearchAndTheme;
-            if (oldVm != null)
-            {
-                oldVm.VmEvent -= OnVmEvent;
-            }
-            var newVm = e.NewValue as VmSearchAndTheme;
-            if (newVm != null)
-            {
-                newVm.VmEvent += OnVmEvent;
-            }
         }
 
         /// <summary>
         /// Answers the requests of the view model.
         /// </summary>
-        private void OnVmEvent(object sender, VmEventArgs args)
+        internal void OnVmEvent(object sender, VmEventArgs args)
         {
             switch (args.Action)
             {
