@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Reflection;
 using System.Windows;
 using XAMLIconStudio.ViewModel;
@@ -24,6 +25,16 @@ namespace XAMLIconStudio.View
             vm.VmSearchAndTheme.VmEvent += Search.OnVmEvent;
             vm.VmDesign.VmEvent += Design.OnVmEvent;
             vm.VmExport.VmEvent += Export.OnVmEvent;
+        }
+
+        /// <summary>
+        /// Saves the selected filter on closing when it can be edited, as switching filters does.
+        /// </summary>
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            var design = ((VmMain)DataContext).VmDesign;
+            if (design.SelectedFilter != null && design.IsEnabledFilter) design.SelectedFilter.Save();
+            base.OnClosing(e);
         }
 
         private void About_Click(object sender, RoutedEventArgs e)
