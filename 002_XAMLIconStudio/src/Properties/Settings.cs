@@ -15,7 +15,7 @@ namespace XAMLIconStudio.Properties
         }
 
         /// <summary>
-        /// The name of the style selected last.
+        /// The path of the style selected last.
         /// </summary>
         [UserScopedSetting]
         [DefaultSettingValue("")]
