@@ -258,9 +258,9 @@ namespace Lorvinor.IsLicense
                     string[] enArr = updateNotes.Split(new String[] { "EN:" }, StringSplitOptions.None);
                     string[] zhArr = updateNotes.Split(new String[] { "ZH:" }, StringSplitOptions.None);
 
-                    updateInfo.DeNotes = deArr[1];
-                    updateInfo.EnNotes = enArr[1];
-                    updateInfo.ZhNotes = zhArr[1];
+                    updateInfo.DeNotes = deArr.Length > 1 ? deArr[1].Split(new String[] { "EN:", "ZH:" }, StringSplitOptions.None)[0] : String.Empty;
+                    updateInfo.EnNotes = enArr.Length > 1 ? enArr[1].Split(new String[] { "DE:", "ZH:" }, StringSplitOptions.None)[0] : String.Empty;
+                    updateInfo.ZhNotes = zhArr.Length > 1 ? zhArr[1].Split(new String[] { "DE:", "EN:" }, StringSplitOptions.None)[0] : String.Empty;
                 }
             }
             else

@@ -7,6 +7,7 @@ using System.Windows.Media;
 using XAMLStudioControls.Enums;
 using XAMLIconStudio.ViewModel.Enums;
 using System.Diagnostics;
+using System.Globalization;
 using System.Xml.Linq;
 using XAMLStudioControls.Config;
 
@@ -80,9 +81,15 @@ namespace XAMLStudioControls.Items
 
                     foreach (string s in names)
                     {
-                        // One unreadable preset file throws out of this loop and aborts the whole
-                        // getter, leaving filters half filled but non-null.
-                        filters.Add(Create(s));
+                        // An unreadable preset file is logged and left out of the list.
+                        try
+                        {
+                            filters.Add(Create(s));
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.Error("", ex);
+                        }
                     }
                 }
 
@@ -364,8 +371,9 @@ namespace XAMLStudioControls.Items
             }
             /// <summary>
             /// Reads return null for a missing key, and return the raw string when the requested
-            /// type is absent or the text does not parse. Writes to a missing key are silently
-            /// ignored, so Save can only update rows that already exist in the file.
+            /// type is absent or the text does not parse. Numbers are read and written in the
+            /// invariant culture. Writes to a missing key are silently ignored, so Save can only
+            /// update rows that already exist in the file.
             /// </summary>
             public object this[string key, Type type = null]
             {
@@ -387,7 +395,7 @@ namespace XAMLStudioControls.Items
                     if (type == typeof(int))
                     {
                         int r;
-                        if (int.TryParse(element.Value, out r))
+                        if (int.TryParse(element.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out r))
                         {
                             return r;
                         }
@@ -395,7 +403,7 @@ namespace XAMLStudioControls.Items
                     if (type == typeof(double))
                     {
                         double d;
-                        if (double.TryParse(element.Value, out d))
+                        if (double.TryParse(element.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
                         {
                             return d;
                         }
@@ -409,10 +417,9 @@ namespace XAMLStudioControls.Items
                     {
                         return;
                     }
-                    // Values are stored with Convert.ToString, which uses the current culture. A
-                    // double saved under one culture may not parse back the same way, and then the
-                    // getter returns the raw string.
-                    element.Value = Convert.ToString(value);
+                    // Values are stored in the invariant culture, so a preset reads back the same
+                    // on every machine.
+                    element.Value = Convert.ToString(value, CultureInfo.InvariantCulture);
                 }
             }
             public void Save(string path)

@@ -33,10 +33,9 @@ namespace XAMLIconStudio.View
 
         protected override void OnRender(DrawingContext dc)
         {
-            string labels = TickLabels;
-
-            // TickLabels must be non-null here. Empty entries are dropped, so "a,,b" gives two
+            // A null TickLabels gives no labels. Empty entries are dropped, so "a,,b" gives two
             // labels and later labels shift one tick left.
+            string labels = TickLabels ?? string.Empty;
             var labelList = new List<string>(labels.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries));
 
             // Get Dimension

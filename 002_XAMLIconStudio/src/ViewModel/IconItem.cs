@@ -164,10 +164,9 @@ namespace XAMLIconStudio.ViewModel
             if (string.IsNullOrEmpty(Xaml))
                 return null;
 
-            // This replaces the cached design box, so a later ViewboxForDesign returns this new
-            // tree.
-            CreateViewbox(out _viewboxForDesign, Xaml, true);
-            return _viewboxForDesign;
+            // Each call builds a new tree; the cached design box stays as it is.
+            CreateViewbox(out Viewbox clone, Xaml, true);
+            return clone;
 
         }
 

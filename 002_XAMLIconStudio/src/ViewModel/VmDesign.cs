@@ -119,7 +119,11 @@ namespace XAMLIconStudio.ViewModel
         public bool GrayShades
         {
             get => grayShades;
-            set => RaisePropertyChanged(GrayShadesPropertyName);
+            set
+            {
+                grayShades = value;
+                RaisePropertyChanged(GrayShadesPropertyName);
+            }
         }
         #region IsCheckedForAllLayersProperty
         public const string IsCheckedForAllLayersPropertyName = "IsCheckedForAllLayers";
@@ -1022,9 +1026,11 @@ namespace XAMLIconStudio.ViewModel
                 symbolCount = value;
                 RaisePropertyChanged(SymbolCountPropertyName);
 
+                // The field is reset directly, because the SymbolIndex setter rejects every
+                // index while the count is 0.
                 if (value == 0)
                 {
-                    SymbolIndex = 0;
+                    symbolIndex = 0;
                 }
 
                 // Raised unconditionally, so index and symbol bindings refresh even when
@@ -1064,8 +1070,8 @@ namespace XAMLIconStudio.ViewModel
 
             // The index is bounds-checked against the number of selected items, not the total
             // count. Past that number it resets to 0, and the index setter calls this method
-            // again.
-            if (SymbolIndex >= count)
+            // again. At index 0 with nothing selected, the symbol is cleared below.
+            if (SymbolIndex >= count && SymbolIndex > 0)
             {
                 SymbolIndex = 0;
                 return;

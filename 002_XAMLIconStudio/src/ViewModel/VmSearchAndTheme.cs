@@ -62,9 +62,9 @@ namespace XAMLIconStudio.ViewModel {
                 if (!Directory.Exists(_localDirectory)) {
                     Directory.CreateDirectory(_localDirectory);
                 }
-                // Runs before PropertyChanged is raised, but LoadItems only starts a background
-                // task, so the new items arrive later.
-                LoadItems();
+                // Runs before PropertyChanged is raised, but LoadStyles only starts a background
+                // task, so the new store's styles arrive later.
+                LoadStyles();
                 RaisePropertyChanged(LocalDirectoryPropertyName);
             }
         }
@@ -190,6 +190,11 @@ namespace XAMLIconStudio.ViewModel {
         /// </summary>
         private bool _loading = true;
 
+        /// <summary>
+        /// Numbers of the latest style and item loads; an older load's UI actions do nothing.
+        /// </summary>
+        private int _stylesLoad, _itemsLoad;
+
         public bool Loading {
             get { return _loading; }
             set {
@@ -208,6 +213,7 @@ namespace XAMLIconStudio.ViewModel {
             // Captures the calling thread's dispatcher, so this must be called on the UI thread
             // for the collection updates to land there.
             var uiScheduler = Dispatcher.CurrentDispatcher;
+            var load = ++_stylesLoad;
 
             Task.Factory.StartNew(
                 () => {
@@ -217,6 +223,7 @@ namespace XAMLIconStudio.ViewModel {
                         // finish before any add.
                         uiScheduler.Invoke(DispatcherPriority.Normal,
                             new Action(() =>{
+                                if (load != _stylesLoad) return;
                                 OnVmEvent(new VmEventArgs(VmEventAction.InitialLoading, true));
                                 mItems.Clear();
                                 mStyles.Clear();
@@ -230,6 +237,7 @@ namespace XAMLIconStudio.ViewModel {
 
                         foreach (var iconItem in IconItemFileLoader.GetIconItemFiles(LocalDirectory)) {
                                 uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
+                                    if (load != _stylesLoad) return;
                                     this.Styles.Add(iconItem);
                                     if (getItemFirst) {
                                         getItemFirst = false;
@@ -246,6 +254,7 @@ namespace XAMLIconStudio.ViewModel {
 
                         foreach (var iconItem in IconItemFileLoader.GetIconItemFiles(this.XamlDirectory)) {
                             uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
+                                if (load != _stylesLoad) return;
                                 this.Styles.Add(iconItem);
                                 isAddIcon = true;
                             })
@@ -256,6 +265,7 @@ namespace XAMLIconStudio.ViewModel {
                         if (!isAddIcon) {
                             foreach (var iconItem in IconItemFileLoader.GetIconItemFiles(this.XamlDirectory, huntSubDirectories: true)) {
                                 uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
+                                    if (load != _stylesLoad) return;
                                     this.Styles.Add(iconItem);
                                 })
                                 );
@@ -290,12 +300,14 @@ namespace XAMLIconStudio.ViewModel {
             }
 
             var uiScheduler = Dispatcher.CurrentDispatcher;
+            var load = ++_itemsLoad;
 
             Task.Factory.StartNew(
                 () =>{
                     try {
                         uiScheduler.Invoke(DispatcherPriority.Normal,
                             new Action(() => { 
+                                if (load != _itemsLoad) return;
                                 OnVmEvent(new VmEventArgs(VmEventAction.InitialLoading,true));
                                 this.Items.Clear();
                             })
@@ -314,6 +326,7 @@ namespace XAMLIconStudio.ViewModel {
                         bool getItemFirst = true;
                         foreach (var s in IconItemFileLoader.GetIconItemDirectories(currentStyle)) {
                             uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
+                                if (load != _itemsLoad) return;
                                 this.Items.Add(s);
                                 if (getItemFirst) {
                                     getItemFirst = false;

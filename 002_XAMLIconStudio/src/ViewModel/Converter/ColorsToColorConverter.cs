@@ -6,13 +6,13 @@ using System.Windows.Media;
 
 namespace XAMLIconStudio.ViewModel.Converter {
     /// <summary>
-    /// Expects a brush in slot 0 and a colour in slot 1, and yields one colour.
+    /// Expects a brush, or null, in slot 0 and a colour in slot 1, and yields one colour.
     /// </summary>
     class ColorsToColorConverter : IMultiValueConverter {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture) {
             if(values.Count() != 2) return Binding.DoNothing;
             if((values[0] != null) && !(values[0] is SolidColorBrush)) return Binding.DoNothing;
-            if((values[1] != null) && !(values[1] is Color)) return Binding.DoNothing;
+            if(!(values[1] is Color)) return Binding.DoNothing;
 
             // The bound colour wins unless it is opaque and the brush colour is not; only then is
             // the brush colour returned.

@@ -76,15 +76,16 @@ namespace XAMLIconStudio.ViewModel.Converter
                          bgButtonForm = values[8] == null ? null : (IconItem)values[8];
                 FormItem bgDrawForm = values[9] == null ? null : (FormItem)values[9];
 
-                Point overlayPosition = (Point)values[10],
-                      symbolPosition = (Point)values[11],
-                      bgPosition = (Point)values[12];
-                double  overlayOffsetX = (double)values[13],
-                        overlayOffsetY = (double)values[14],
-                        symbolOffsetX = (double)values[15],
-                        symbolOffsetY = (double)values[16],
-                        bgOffsetX = (double)values[17],
-                        bgOffsetY = (double)values[18];
+                // A null position or offset reads as 0.
+                Point overlayPosition = (Point)(values[10] ?? new Point()),
+                      symbolPosition = (Point)(values[11] ?? new Point()),
+                      bgPosition = (Point)(values[12] ?? new Point());
+                double  overlayOffsetX = (double)(values[13] ?? 0d),
+                        overlayOffsetY = (double)(values[14] ?? 0d),
+                        symbolOffsetX = (double)(values[15] ?? 0d),
+                        symbolOffsetY = (double)(values[16] ?? 0d),
+                        bgOffsetX = (double)(values[17] ?? 0d),
+                        bgOffsetY = (double)(values[18] ?? 0d);
 
                 string text = values[6] == null ? null : (string)values[6];
                 SolidColorBrush backgroundBrush = values[19] == null ? null : (SolidColorBrush)values[19],
@@ -98,16 +99,17 @@ namespace XAMLIconStudio.ViewModel.Converter
                 VmMain vmMain = values[26] as VmMain;
 
                 // The busy flag is raised only while index is before the last of count items. It
-                // is not raised again while already set, and clearing it is queued at
-                // ApplicationIdle priority.
+                // is not raised again while already set, and clearing it is queued on this
+                // thread's dispatcher at ApplicationIdle priority.
                 if (vmMain != null && index < count - 1)
                 {
                     if (!vmMain.IsBusy)
                     {
                         vmMain.IsBusy = true;
+                        var dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
                         System.Threading.Tasks.Task t = System.Threading.Tasks.Task.Factory.StartNew(() =>
                         {
-                            System.Windows.Threading.Dispatcher.CurrentDispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle,
+                            dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle,
                                        (Action)(() => vmMain.IsBusy = false));
                         });
                     }

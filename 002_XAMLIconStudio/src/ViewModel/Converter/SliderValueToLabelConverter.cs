@@ -39,11 +39,11 @@ namespace XAMLIconStudio.ViewModel.Converter
 
             if (String.IsNullOrEmpty(label2)) return label1;
 
-            // A fractional value needs both neighbouring labels to be integers. Example: 1.5 gives
-            // (32 + 48) * 0.5 = 40.
+            // A fractional value needs both neighbouring labels to be integers and lies between
+            // them. Example: 1.5 gives 32 + (48 - 32) * 0.5 = 40.
             int label1Int = int.Parse(label1);
             int label2Int = int.Parse(label2);
-            val = (label1Int + label2Int) * (val % 1);
+            val = label1Int + (label2Int - label1Int) * (val % 1);
 
             return System.Convert.ToString(val);
         }

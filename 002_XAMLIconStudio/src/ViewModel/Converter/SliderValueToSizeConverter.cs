@@ -55,7 +55,7 @@ namespace XAMLIconStudio.ViewModel.Converter
                 // The text is used only when a font is bound as well; otherwise the result is
                 // Size.Empty.
                 string text = values[3] == null ? null : (string)values[2];
-                FontItem fontItem = values[3] == null ? null : (FontItem)values[3];
+                FontItem fontItem = values[3] as FontItem;
 
                 if (string.IsNullOrEmpty(text) || fontItem==null)
                     return Size.Empty;

@@ -11,7 +11,7 @@ namespace XAMLIconStudio.ViewModel.Converter
     {
         /// <summary>
         /// Takes six values: overlay type, text, symbol, size, position and foreground brush. The
-        /// brush slot is not type-checked, and a null brush falls back to black.
+        /// brush slot is not type-checked, and anything but a solid brush falls back to black.
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
@@ -41,7 +41,7 @@ namespace XAMLIconStudio.ViewModel.Converter
                     double size = (double)values[3];
                     double pos = (double)values[4];
 
-                    SolidColorBrush overlayForeBrush = values[5] == null ? Brushes.Black : (SolidColorBrush)values[5];
+                    SolidColorBrush overlayForeBrush = values[5] as SolidColorBrush ?? Brushes.Black;
 
                     Viewbox vb = new Viewbox();
                     // The canvas and the label share the same square size, and the label centres
@@ -69,9 +69,9 @@ namespace XAMLIconStudio.ViewModel.Converter
 
                 case ViewModel.Enums.OverlayType.Symbol:
                     IconItem symbol = (IconItem)values[2];
-                    Viewbox clone = symbol.Clone();
+                    Viewbox clone = symbol == null ? null : symbol.Clone();
                     
-                    // A null clone keeps the previous overlay.
+                    // A null symbol or clone keeps the previous overlay.
                     return clone ?? Binding.DoNothing;
                 
                 default:
