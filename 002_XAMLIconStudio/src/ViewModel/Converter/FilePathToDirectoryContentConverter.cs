@@ -10,7 +10,7 @@ namespace XAMLIconStudio.ViewModel.Converter {
     /// Turns a file path into the icon items of its directory, passing on the path of the checked
     /// item.
     /// </summary>
-    class FilePathToDirectoryContentConverter2 : IMultiValueConverter {
+    class FilePathToDirectoryContentConverter : IMultiValueConverter {
         #region IMultiValueConverter-Methodes
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             if(values.Count() != 2) return Binding.DoNothing;
