@@ -70,7 +70,7 @@ namespace XAMLStudioControls.Items
 
                     // Builds the preset list from file names without extensions, so the name
                     // doubles as the file key. Equals and GetHashCode compare by name only.
-                    var names = Directory.GetFiles(FilterDirectory, XAMLStudioControls.Config.Folders.xml).Select(Path.GetFileNameWithoutExtension).ToList();
+                    var names = Directory.GetFiles(FilterDirectory, XAMLStudioControls.Config.Folders.FilterFilePattern).Select(Path.GetFileNameWithoutExtension).ToList();
 
                     // Ensures the default preset always exists. It is created from the template on
                     // the first load if its file is missing.
@@ -202,7 +202,7 @@ namespace XAMLStudioControls.Items
                 ColorActionItem.CurrentTarget = item;
                 // Each layer's rows are keyed by this target-name prefix plus the setting name, so
                 // the four layers can share one file.
-                var prefix = string.Format(XAMLStudioControls.Config.Names.IsColpatib, Enum.GetName(typeof(ColorActionTarget), item));
+                var prefix = string.Format(XAMLStudioControls.Config.Names.TargetPrefix, Enum.GetName(typeof(ColorActionTarget), item));
                 var cai = ColorActionItem.Get(ColorActionGroup.IsColoring);
                 // A missing or unparsable row makes these casts throw, because the indexer returns
                 // null or a string. The catch below then abandons the remaining groups of this
@@ -259,7 +259,7 @@ namespace XAMLStudioControls.Items
             try
             {
                 ColorActionItem.CurrentTarget = item;
-                var prefix = string.Format(XAMLStudioControls.Config.Names.IsColpatib, Enum.GetName(typeof(ColorActionTarget), item));
+                var prefix = string.Format(XAMLStudioControls.Config.Names.TargetPrefix, Enum.GetName(typeof(ColorActionTarget), item));
                 var cai = ColorActionItem.Get(ColorActionGroup.IsColoring);
                 d[prefix + Names.IsColoringEnabled] = cai.IsEnabled;
                 d[prefix + Names.ColoringAction] = (int)cai.Action;
@@ -311,9 +311,9 @@ namespace XAMLStudioControls.Items
         /// <summary>
         /// Enum.ToObject throws on null, so a missing action row aborts the layer.
         /// </summary>
-        private ColorAction ConvertColorAction(object _ca)
+        private ColorAction ConvertColorAction(object value)
         {
-            return (ColorAction)Enum.ToObject(typeof(ColorAction), _ca);
+            return (ColorAction)Enum.ToObject(typeof(ColorAction), value);
         }
 
         private Color ConvertStringToColor(string colorCode)
@@ -437,15 +437,14 @@ namespace XAMLStudioControls.Items
         {
             try
             {
-                var filterDir = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+                var programDir = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
                 var mainModuleName = Process.GetCurrentProcess().MainModule.ModuleName;
                 while (Path.HasExtension(mainModuleName))
                 { mainModuleName = Path.GetFileNameWithoutExtension(mainModuleName); }
-                var path = Path.Combine(filterDir, string.Format(XAMLStudioControls.Config.Folders.xmlc, mainModuleName));
-                var istName = FullName ;
-                if (!File.Exists(istName))
+                var path = Path.Combine(programDir, string.Format(XAMLStudioControls.Config.Folders.TemplateFileName, mainModuleName));
+                if (!File.Exists(FullName))
                 {
-                    System.IO.File.Copy(path, istName);
+                    System.IO.File.Copy(path, FullName);
                 }
             }
             catch (Exception ex)
@@ -466,7 +465,7 @@ namespace XAMLStudioControls.Items
         {
             get
             {
-                return Path.Combine(FilterDirectory, string.Format(XAMLStudioControls.Config.Folders.fulls, Name));
+                return Path.Combine(FilterDirectory, string.Format(XAMLStudioControls.Config.Folders.FilterFileName, Name));
             }
         }
         #endregion.: Private functions :.

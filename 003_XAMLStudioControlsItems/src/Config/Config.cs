@@ -8,11 +8,11 @@ namespace XAMLStudioControls.Config
         /// <summary>The preset folder below the local application data.</summary>
         public const string CustomFiltersDir = "XAMLStudioFilters";
         /// <summary>The search pattern of the preset files.</summary>
-        public const string xml = "*.xml";
+        public const string FilterFilePattern = "*.xml";
         /// <summary>The preset template beside the program, named after it.</summary>
-        public const string xmlc = "{0}.xmlc";
+        public const string TemplateFileName = "{0}.xmlc";
         /// <summary>The file name of a preset.</summary>
-        public const string fulls = "{0}.xml";
+        public const string FilterFileName = "{0}.xml";
     }
 
     /// <summary>
@@ -21,7 +21,7 @@ namespace XAMLStudioControls.Config
     public static class Names
     {
         public const string DefaultFilterName = "Default";
-        public const string IsColpatib = "{0}.";
+        public const string TargetPrefix = "{0}.";
         public const string Row = "row";
         public const string FilterType = "FilterType";
         public const string IsColoringEnabled = "IsColoringEnabled";
