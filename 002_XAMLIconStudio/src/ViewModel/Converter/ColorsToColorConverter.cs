@@ -16,26 +16,26 @@ namespace XAMLIconStudio.ViewModel.Converter {
 
             // The bound colour wins unless it is opaque and the brush colour is not; only then is
             // the brush colour returned.
-            Color colorFromBrush = ((Color)values[1]);
-            if(!isColorText(colorFromBrush)) {
-                return colorFromBrush;
+            Color boundColor = (Color)values[1];
+            if(!isOpaque(boundColor)) {
+                return boundColor;
             }
-            SolidColorBrush brush = (values[0] as SolidColorBrush);
-            if(brush == null) return colorFromBrush;
-            if(isColorText(brush.Color)) return colorFromBrush;
+            SolidColorBrush brush = values[0] as SolidColorBrush;
+            if(brush == null) return boundColor;
+            if(isOpaque(brush.Color)) return boundColor;
 
             return brush.Color;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture) {
             // Wraps the value as the only array element.
-            return (new[] { value });
+            return new[] { value };
         }
 
-        bool isColorText(Color c) {
+        bool isOpaque(Color c) {
             // Color.ToString gives "#AARRGGBB", so the first three characters are "#FF" only for a
             // fully opaque colour.
-            return c.ToString().Substring(0, 1 + 2) == "#FF";
+            return c.ToString().Substring(0, 3) == "#FF";
         }
     }
 }

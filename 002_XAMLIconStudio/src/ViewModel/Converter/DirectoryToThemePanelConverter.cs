@@ -81,8 +81,8 @@ namespace XAMLIconStudio.ViewModel.Converter {
             }
 
             // Caption and count are added after the icon row so they appear below it.
-            var _ = panel.Children.Add(cap);
-            var __ = panel.Children.Add(capCount);
+            panel.Children.Add(cap);
+            panel.Children.Add(capCount);
 
             return panel;
         }

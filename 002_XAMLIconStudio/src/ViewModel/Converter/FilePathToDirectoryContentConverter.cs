@@ -23,9 +23,9 @@ namespace XAMLIconStudio.ViewModel.Converter {
 
             // Only the directory is used, e.g. "C:\Icons\a.svg" gives "C:\Icons".
             var dir = Path.GetDirectoryName((string)values[0]);
-            string ischeckedItemFilePath = values[1] == null ? null : (string)values[1];
+            string checkedItemFilePath = (string)values[1];
             var items = IconItemFileLoader.GetIconItemFiles(dir, "*");
-            items.ForEach(i => i.IsSelected = i.Path == ischeckedItemFilePath);
+            items.ForEach(i => i.IsSelected = i.Path == checkedItemFilePath);
             return items;
         }
 

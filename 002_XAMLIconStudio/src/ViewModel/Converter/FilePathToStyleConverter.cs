@@ -10,11 +10,11 @@ namespace XAMLIconStudio.ViewModel.Converter {
             if((values[1] != null) && !(values[1] is string)) return Binding.DoNothing;
 
             var dir = Path.GetDirectoryName((string)values[0]);
-            string ischeckedItemFilePath = values[1] == null ? null : (string)values[1];
+            string checkedItemFilePath = (string)values[1];
 
             // The folder one level up, the style of a theme folder, is named unless a checked path
             // is given and it equals this directory.
-            if(string.IsNullOrEmpty(ischeckedItemFilePath) || ischeckedItemFilePath != dir) {
+            if(string.IsNullOrEmpty(checkedItemFilePath) || checkedItemFilePath != dir) {
                 dir = Extension.AppendStyleSuffix(1, dir);
             }
 

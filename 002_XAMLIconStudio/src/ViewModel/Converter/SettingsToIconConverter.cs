@@ -71,10 +71,10 @@ namespace XAMLIconStudio.ViewModel.Converter
                 OverlayType overlayType = (OverlayType)Enum.ToObject(typeof(OverlayType), (int)values[3]);
                 BackgroundType backgroundType = (BackgroundType)Enum.ToObject(typeof(BackgroundType), (int)values[4]);
 
-                IconItem overlaySymbol = values[5] == null ? null : (IconItem)values[5],
-                         symbol = values[7] == null ? null : (IconItem)values[7],
-                         bgButtonForm = values[8] == null ? null : (IconItem)values[8];
-                FormItem bgDrawForm = values[9] == null ? null : (FormItem)values[9];
+                IconItem overlaySymbol = (IconItem)values[5],
+                         symbol = (IconItem)values[7],
+                         bgButtonForm = (IconItem)values[8];
+                FormItem bgDrawForm = (FormItem)values[9];
 
                 // A null position or offset reads as 0.
                 Point overlayPosition = (Point)(values[10] ?? new Point()),
@@ -87,12 +87,12 @@ namespace XAMLIconStudio.ViewModel.Converter
                         bgOffsetX = (double)(values[17] ?? 0d),
                         bgOffsetY = (double)(values[18] ?? 0d);
 
-                string text = values[6] == null ? null : (string)values[6];
-                SolidColorBrush backgroundBrush = values[19] == null ? null : (SolidColorBrush)values[19],
-                                borderBrush = values[20] == null ? null : (SolidColorBrush)values[20],
-                                fillBrush = values[21] == null ? null : (SolidColorBrush)values[21],
-                                overlayBrush = values[22] == null ? null : (SolidColorBrush)values[22];
-                FontItem fontItem = values[23] == null ? null : (FontItem)values[23];
+                string text = (string)values[6];
+                SolidColorBrush backgroundBrush = (SolidColorBrush)values[19],
+                                borderBrush = (SolidColorBrush)values[20],
+                                fillBrush = (SolidColorBrush)values[21],
+                                overlayBrush = (SolidColorBrush)values[22];
+                FontItem fontItem = (FontItem)values[23];
                 // An unset index reads as 0, which also triggers the form reset below.
                 int index = values[24] == DependencyProperty.UnsetValue ? 0 : (int)values[24];
                 int count = values[25] == DependencyProperty.UnsetValue ? 0 : (int)values[25];
@@ -107,7 +107,7 @@ namespace XAMLIconStudio.ViewModel.Converter
                     {
                         vmMain.IsBusy = true;
                         var dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
-                        System.Threading.Tasks.Task t = System.Threading.Tasks.Task.Factory.StartNew(() =>
+                        System.Threading.Tasks.Task.Factory.StartNew(() =>
                         {
                             dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle,
                                        (Action)(() => vmMain.IsBusy = false));
@@ -171,7 +171,7 @@ namespace XAMLIconStudio.ViewModel.Converter
 
                                     var bgViewbox = bgDrawForm.Viewbox;
                                     ColorActionItem.DoActions(bgViewbox, ColorActionTarget.Background);
-                                    int i = mainCanvas.Children.Add(bgViewbox);
+                                    mainCanvas.Children.Add(bgViewbox);
 
                                     // Example: a bgSize of 0.5 gives a 128 by 128 background.
                                     RenderSize(bgViewbox, mainCanvas.Width, mainCanvas.Height, bgSize, bgPosition, bgOffsetX, bgOffsetY);
@@ -187,7 +187,7 @@ namespace XAMLIconStudio.ViewModel.Converter
                     {
                         Viewbox symbolBox = symbol.GetClonedViewbox(ColorActionTarget.Symbol);
                         ColorActionItem.DoActions(symbolBox, ColorActionTarget.Symbol);
-                        int i = mainCanvas.Children.Add(symbolBox);
+                        mainCanvas.Children.Add(symbolBox);
 
                         RenderSize(symbolBox, symbolBox.Width, symbolBox.Height, symbolSize,
                             symbolPosition, symbolOffsetX, symbolOffsetY, 1); // set symbol zindex at 1
@@ -203,7 +203,7 @@ namespace XAMLIconStudio.ViewModel.Converter
                         {
                             var label = CreateTextLabel(text, overlaySize, fontItem);
                             ColorActionItem.DoActions(label, ColorActionTarget.Overlay);
-                            int i = mainCanvas.Children.Add(label);
+                            mainCanvas.Children.Add(label);
 
                             // Scale stays 1 because CreateTextLabel already put overlaySize into
                             // the font size; scaling here as well would apply it twice.
@@ -219,7 +219,7 @@ namespace XAMLIconStudio.ViewModel.Converter
                             if (overlayBox != null)
                             {
                                 ColorActionItem.DoActions(overlayBox, ColorActionTarget.Overlay);
-                                int i = mainCanvas.Children.Add(overlayBox);
+                                mainCanvas.Children.Add(overlayBox);
 
                                 RenderSize(overlayBox, overlayBox.Width, overlayBox.Height, overlaySize, overlayPosition, overlayOffsetX, overlayOffsetY, 2); // set overlay zindex at 2
                             }
@@ -363,15 +363,15 @@ namespace XAMLIconStudio.ViewModel.Converter
         /// three cases, and matching is exact, so 127.5 counts as the far edge. Example with size
         /// 100 and offset 5: 0 gives 5, 128 gives 83 and 255 gives 160.
         /// </summary>
-        public static double ConvertPoint(double size, double pos, double shapeDefaultPos)
+        public static double ConvertPoint(double size, double pos, double offset)
         {
             if (pos.Equals(0d))
-                return shapeDefaultPos;
+                return offset;
 
             if (pos.Equals(128d))
-                return 128d + shapeDefaultPos - size / 2;
+                return 128d + offset - size / 2;
 
-            return 255d + shapeDefaultPos - size;
+            return 255d + offset - size;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)

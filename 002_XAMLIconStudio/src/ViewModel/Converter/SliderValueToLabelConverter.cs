@@ -25,7 +25,7 @@ namespace XAMLIconStudio.ViewModel.Converter
             }
 
             double val = (double)values[0];
-            int valInt = (int)(double)val;
+            int valInt = (int)val;
             string[] splitter = ((string)values[1]).Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
 
             var labels = new System.Collections.Generic.List<string>(splitter);

@@ -24,12 +24,12 @@ namespace XAMLIconStudio.ViewModel.Converter
                 return Binding.DoNothing;
             }
 
-            double mm = Extension.GetIconSize((double)values[0], (string)values[1]);
+            double iconSize = Extension.GetIconSize((double)values[0], (string)values[1]);
             // The bound Viewbox itself is resized and returned, so the change shows wherever that
             // instance is displayed.
             var viewbox = (Viewbox)values[2];
-            viewbox.Height = mm;
-            viewbox.Width = mm;
+            viewbox.Height = iconSize;
+            viewbox.Width = iconSize;
 
             return viewbox;
         }

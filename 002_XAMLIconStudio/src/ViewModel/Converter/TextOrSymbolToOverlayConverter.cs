@@ -31,7 +31,7 @@ namespace XAMLIconStudio.ViewModel.Converter
             switch (overlayType)
             {
                 case ViewModel.Enums.OverlayType.Text:
-                    string text = values[1] == null ? null : (string)values[1];
+                    string text = (string)values[1];
 
                     // Returning null clears the target, unlike DoNothing, which keeps the previous
                     // value.
