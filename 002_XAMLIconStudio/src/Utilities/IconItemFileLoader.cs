@@ -106,19 +106,19 @@ namespace XAMLIconStudio.Utilities
 
             // The output folder lies inside destinationFiles. The directory list was taken before
             // it exists, so this call does not revisit converted files.
-            var outPutDirectory = string.Format(@"{0}\MutatedXAML\", destinationFiles);
+            var outputDirectory = string.Format(@"{0}\MutatedXAML\", destinationFiles);
 
             foreach (var d in directories)
             {
                 var svgs = Directory.GetFiles(d, "*.svg");
                 foreach (var svg in svgs)
                 {
-                    MutateFileToOuput(outPutDirectory, destinationFiles, svg);
+                    MutateFileToOutput(outputDirectory, destinationFiles, svg);
                 }
             }
-            return outPutDirectory;
+            return outputDirectory;
         }
-        private static void MutateFileToOuput(string outPutDirectory, string destinationFilesDirectory, string svgFile)
+        private static void MutateFileToOutput(string outputDirectory, string destinationFilesDirectory, string svgFile)
         {
             try
             {
@@ -129,7 +129,7 @@ namespace XAMLIconStudio.Utilities
                 xaml = xaml.Replace("xmlns=\"http://schemas.microsoft.com/netfx/2007/xaml/presentation\"", "${nameSpace}");
                 // The output mirrors the source tree below the output folder, with the extension
                 // changed to .xaml.
-                var outPath = svgFile.Replace(destinationFilesDirectory, outPutDirectory);
+                var outPath = svgFile.Replace(destinationFilesDirectory, outputDirectory);
                 outPath = Path.ChangeExtension(outPath, SafeTypeExtension);
                 var dir = Path.GetDirectoryName(outPath);
                 if (!Directory.Exists(dir))
@@ -264,11 +264,9 @@ namespace XAMLIconStudio.Utilities
                 }
             }
         }
-        private static void UnzipExtensionFiles(string compressionPassword, string extractPassword, string destinationFilePath)
+        private static void UnzipExtensionFiles(string extensionFilePath, string extractPassword, string destinationFilePath)
         {
-            // The first argument is opened as the archive file; HandleExtensionsFromFile passes
-            // the archive path in it.
-            using (var zipFile = new Ionic.Zip.ZipFile(compressionPassword))
+            using (var zipFile = new Ionic.Zip.ZipFile(extensionFilePath))
             {
                 // With no password, entries are read without decryption.
                 if (extractPassword != null)
@@ -379,9 +377,9 @@ namespace XAMLIconStudio.Utilities
             return null;
         }
 
-        private static bool ScrambledInputBoolean(string scrambledInput)
+        private static bool IsOutsideApplicationDirectories(string directoryPath)
         {
-            return !scrambledInput.EndsWith(CustomApplicationDir) && !scrambledInput.EndsWith(DefaultApplicationFilesDirPath);
+            return !directoryPath.EndsWith(CustomApplicationDir) && !directoryPath.EndsWith(DefaultApplicationFilesDirPath);
         }
     }
 }
