@@ -40,7 +40,7 @@ namespace XAMLIconStudio.ViewModel
         /// The folder the given number of levels up, e.g. the style folder of a theme folder; a
         /// root folder stays as it is.
         /// </summary>
-        public static string AppendStyleSuffix(int levels, string directory)
+        public static string GetParentDirectory(int levels, string directory)
         {
             for (int i = 0; i < levels && !string.IsNullOrEmpty(directory); i++)
             {

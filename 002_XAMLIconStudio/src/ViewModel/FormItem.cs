@@ -102,7 +102,7 @@ namespace XAMLIconStudio.ViewModel
             if (string.IsNullOrEmpty(Xaml))
                 return null;
 
-            return (System.Windows.Controls.Viewbox)XamlServices.Parse(Xaml);
+            return (Viewbox)XamlServices.Parse(Xaml);
         }
 
         public void Reset()

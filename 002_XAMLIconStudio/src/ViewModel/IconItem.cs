@@ -174,13 +174,13 @@ namespace XAMLIconStudio.ViewModel
         /// A root that is not a Viewbox is wrapped in one sized like it. An unset Width or Height
         /// stays NaN, which lets the box size itself.
         /// </summary>
-        private void CreateViewbox(out Viewbox viewbox, string xaml, bool clipTheCanvas = true)
+        private void CreateViewbox(out Viewbox viewbox, string xaml, bool removeClip = true)
         {
             var child = (FrameworkElement)XamlServices.Parse(xaml);
             if (child is Viewbox)
             {
                 viewbox = (Viewbox)child;
-                if (clipTheCanvas)
+                if (removeClip)
                     viewbox.Clip = null;
                 return;
             }
@@ -189,7 +189,7 @@ namespace XAMLIconStudio.ViewModel
             parent.Width = child.Width;
             parent.Height = child.Height;
             viewbox = parent;
-            if (clipTheCanvas)
+            if (removeClip)
                 viewbox.Clip = null;
         }
 

@@ -39,7 +39,7 @@ namespace XAMLIconStudio.ViewModel {
         /// <summary>
         /// Starts as an empty string rather than null, unlike the other backing fields.
         /// </summary>
-        string _dialogtitle = string.Empty;
+        string _dialogTitle = string.Empty;
         string _licensedTo;
         string _licenseKey;
         /// <summary>
@@ -61,19 +61,19 @@ namespace XAMLIconStudio.ViewModel {
         /// </summary>
         public string DialogTitle {
             get {
-                return _dialogtitle;
+                return _dialogTitle;
             }
 
             set {
                 // Assigning an equal value returns early, so no change notifications are raised.
-                if(_dialogtitle == value) {
+                if(_dialogTitle == value) {
                     return;
                 }
 
                 // Changing is raised before the assignment and Changed after it, so Changing
                 // listeners still read the old title.
                 RaisePropertyChanging(DialogTitlePropertyName);
-                _dialogtitle = value;
+                _dialogTitle = value;
                 RaisePropertyChanged(DialogTitlePropertyName);
             }
         }

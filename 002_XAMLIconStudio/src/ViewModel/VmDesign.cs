@@ -1628,7 +1628,7 @@ namespace XAMLIconStudio.ViewModel
                         // The reference is kept because the item is removed from Filters first.
                         // Its own Remove is then called on that reference.
                         FilterItem filterToRemove = SelectedFilter;
-                        bool removed = Filters.Remove(SelectedFilter);
+                        Filters.Remove(SelectedFilter);
                         filterToRemove.Remove();
 
                         // Falls back to the first remaining filter. This needs at least one filter
@@ -1950,8 +1950,7 @@ namespace XAMLIconStudio.ViewModel
         /// </summary>
         IconItem CreateIconWithMetadata(string filename, bool decrypt)
         {
-            IconItem icon = IconItemFileLoader.ParseIconItemFile(filename);
-            return icon;
+            return IconItemFileLoader.ParseIconItemFile(filename);
         }
         #endregion
     }

@@ -95,7 +95,7 @@ namespace XAMLIconStudio.ViewModel
         private Visibility _pngsettingsVisibility = Visibility.Hidden;
         private XamlExportTarget _xamlExportTarget;
         private bool _xamlChangeForeground;
-        private Visibility _xamsettingsVisibility = Visibility.Hidden;
+        private Visibility _xamlsettingsVisibility = Visibility.Hidden;
         private Color _xamlSelectedForeground;
         private bool _xamlChangeBackground;
         private Color _xamlSelectedBackground;
@@ -443,13 +443,13 @@ namespace XAMLIconStudio.ViewModel
 		
         public Visibility XAMLSettingsVisibility
 		{
-			get { return _xamsettingsVisibility; }
+			get { return _xamlsettingsVisibility; }
 			set
 			{
-				if (_xamsettingsVisibility == value) return;
+				if (_xamlsettingsVisibility == value) return;
 
 				RaisePropertyChanging(XAMLSettingsVisibilityPropertyName);
-				_xamsettingsVisibility = value;
+				_xamlsettingsVisibility = value;
 				RaisePropertyChanged(XAMLSettingsVisibilityPropertyName);
 			}
 		}
@@ -772,7 +772,7 @@ namespace XAMLIconStudio.ViewModel
         {
             // Each read builds a new RelayCommand, so a binding that reads it again gets a
             // different instance.
-            get { return new RelayCommand(SaveAS); }
+            get { return new RelayCommand(SaveAs); }
         }
 
 
@@ -801,12 +801,12 @@ namespace XAMLIconStudio.ViewModel
                         // BMP uses its own colour when it has any alpha. When it is transparent,
                         // the preview falls back to the design view's background.
                         if (!IsNoColor(BMPSelectedColor)) return new SolidColorBrush(BMPSelectedColor);
-                        var svmd = VmMain.VmDesign.IconBackgroundColor as SolidColorBrush;
+                        var designBackground = VmMain.VmDesign.IconBackgroundColor as SolidColorBrush;
                         // If the design background is not a SolidColorBrush, or is itself
                         // transparent, the transparent BMP colour is returned. The preview then
                         // stays transparent.
-                        if (svmd == null || IsNoColor(svmd.Color)) return new SolidColorBrush(BMPSelectedColor);
-                        return svmd;
+                        if (designBackground == null || IsNoColor(designBackground.Color)) return new SolidColorBrush(BMPSelectedColor);
+                        return designBackground;
                     }
                 case ExportFormat.JPG:
                     // JPG returns its colour even when it is fully transparent; no fallback
@@ -818,7 +818,7 @@ namespace XAMLIconStudio.ViewModel
             }
         }
 
-        private void SaveAS()
+        private void SaveAs()
         {
             // The current folder is passed in as the starting value. The event handler replaces
             // Value with the chosen folder.

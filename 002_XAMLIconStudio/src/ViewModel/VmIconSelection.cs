@@ -60,7 +60,7 @@ namespace  XAMLIconStudio.ViewModel
 			{
 				// Computed on every read, so each change to IsSelected flags must be followed by a
 				// SelectedIconsCount notification.
-				return this.Items.Where(x => x.IsSelected == true).Count();
+				return this.Items.Where(x => x.IsSelected).Count();
 			}
 		}
 		#endregion
@@ -77,12 +77,12 @@ namespace  XAMLIconStudio.ViewModel
 			{
 				if (e.RemovedItems.Count > 0)
 				{
-					System.Windows.Controls.ListBox l = e.Source as System.Windows.Controls.ListBox;
+					System.Windows.Controls.ListBox listBox = e.Source as System.Windows.Controls.ListBox;
 					// With exactly one row left selected, every other item is cleared, not only
 					// the removed ones, so the count drops to one.
-					if (l.SelectedItems.Count == 1)
+					if (listBox.SelectedItems.Count == 1)
 					{
-						IconItem selectedItem = l.SelectedItem as IconItem;
+						IconItem selectedItem = listBox.SelectedItem as IconItem;
 						foreach (IconItem item in this.Items)
 						{
 							if (item != selectedItem)

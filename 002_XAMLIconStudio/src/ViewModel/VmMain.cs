@@ -122,15 +122,15 @@ namespace XAMLIconStudio.ViewModel
         }
 
         /// <summary>
-        /// Goes on from the search page to the icon selection with the icons found. back is true
+        /// Goes on from the search page to the icon selection with the icons found. search is true
         /// for the Search button, which looks for SearchText in every theme of the selected style,
         /// and false for a double-click on a theme, which takes all icons of SelectedTheme.
         /// </summary>
-        public void GoOn(bool back)
+        public void GoOn(bool search)
         {
-            var themes = back ? VmSearchAndTheme.Items.ToList() : new List<string> { SelectedTheme };
+            var themes = search ? VmSearchAndTheme.Items.ToList() : new List<string> { SelectedTheme };
             var icons = themes.Where(t => t != null)
-                              .SelectMany(t => IconItemFileLoader.GetIconItemFiles(t, back ? SearchText ?? string.Empty : "*"))
+                              .SelectMany(t => IconItemFileLoader.GetIconItemFiles(t, search ? SearchText ?? string.Empty : "*"))
                               .ToList();
             VmIconSelection.OnItemsSourceChanged(icons, EventArgs.Empty);
             CollectionViewSource.GetDefaultView(VmIconSelection.Items).Refresh();

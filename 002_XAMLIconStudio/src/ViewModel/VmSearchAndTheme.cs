@@ -123,7 +123,7 @@ namespace XAMLIconStudio.ViewModel {
                     if (targetType.Contains("Presenter") || targetType.Contains("Border")) {
                         return;
                     }
-                    VmMain.GoOn(back:false);
+                    VmMain.GoOn(search: false);
                 });
             }
         }
@@ -134,7 +134,7 @@ namespace XAMLIconStudio.ViewModel {
                     var addedItems = e.AddedItems;
                     // An empty AddedItems leaves the current style and its icon list as they are.
                     if(addedItems.Count==0)return;
-                    var iconItem = addedItems[0] as IconItem; ;
+                    var iconItem = addedItems[0] as IconItem;
                     SelectedStyle = iconItem;
                     // The picked style is selected again at the next start.
                     XAMLIconStudio.Properties.Settings.Default.ThemeSelectedStyle = iconItem.Path;
@@ -212,7 +212,7 @@ namespace XAMLIconStudio.ViewModel {
 
             // Captures the calling thread's dispatcher, so this must be called on the UI thread
             // for the collection updates to land there.
-            var uiScheduler = Dispatcher.CurrentDispatcher;
+            var uiDispatcher = Dispatcher.CurrentDispatcher;
             var load = ++_stylesLoad;
 
             Task.Factory.StartNew(
@@ -221,7 +221,7 @@ namespace XAMLIconStudio.ViewModel {
                 
                         // Invoke blocks until the UI thread has run the action, so the clears
                         // finish before any add.
-                        uiScheduler.Invoke(DispatcherPriority.Normal,
+                        uiDispatcher.Invoke(DispatcherPriority.Normal,
                             new Action(() =>{
                                 if (load != _stylesLoad) return;
                                 OnVmEvent(new VmEventArgs(VmEventAction.InitialLoading, true));
@@ -236,7 +236,7 @@ namespace XAMLIconStudio.ViewModel {
                         bool getItemFirst = true;
 
                         foreach (var iconItem in IconItemFileLoader.GetIconItemFiles(LocalDirectory)) {
-                                uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
+                                uiDispatcher.Invoke(DispatcherPriority.Normal, new Action(() => {
                                     if (load != _stylesLoad) return;
                                     this.Styles.Add(iconItem);
                                     if (getItemFirst) {
@@ -253,7 +253,7 @@ namespace XAMLIconStudio.ViewModel {
                         bool isAddIcon = false;
 
                         foreach (var iconItem in IconItemFileLoader.GetIconItemFiles(this.XamlDirectory)) {
-                            uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
+                            uiDispatcher.Invoke(DispatcherPriority.Normal, new Action(() => {
                                 if (load != _stylesLoad) return;
                                 this.Styles.Add(iconItem);
                                 isAddIcon = true;
@@ -264,7 +264,7 @@ namespace XAMLIconStudio.ViewModel {
                         // styles.
                         if (!isAddIcon) {
                             foreach (var iconItem in IconItemFileLoader.GetIconItemFiles(this.XamlDirectory, huntSubDirectories: true)) {
-                                uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
+                                uiDispatcher.Invoke(DispatcherPriority.Normal, new Action(() => {
                                     if (load != _stylesLoad) return;
                                     this.Styles.Add(iconItem);
                                 })
@@ -273,7 +273,7 @@ namespace XAMLIconStudio.ViewModel {
                         }
                         }
 
-                        uiScheduler.Invoke(DispatcherPriority.Normal,
+                        uiDispatcher.Invoke(DispatcherPriority.Normal,
                         new Action(() => {
                             // After all styles are added, the view is asked to reselect the saved
                             // style.
@@ -284,7 +284,7 @@ namespace XAMLIconStudio.ViewModel {
                         logger.Error("", exc);
                     }finally{
                         // Clears the indicator even when enumeration throws or yields nothing.
-                        uiScheduler.Invoke(DispatcherPriority.Normal,
+                        uiDispatcher.Invoke(DispatcherPriority.Normal,
                         new Action(() => {
                             OnVmEvent(new VmEventArgs(VmEventAction.InitialLoading, false));
                         })
@@ -299,13 +299,13 @@ namespace XAMLIconStudio.ViewModel {
                 return;
             }
 
-            var uiScheduler = Dispatcher.CurrentDispatcher;
+            var uiDispatcher = Dispatcher.CurrentDispatcher;
             var load = ++_itemsLoad;
 
             Task.Factory.StartNew(
                 () =>{
                     try {
-                        uiScheduler.Invoke(DispatcherPriority.Normal,
+                        uiDispatcher.Invoke(DispatcherPriority.Normal,
                             new Action(() => { 
                                 if (load != _itemsLoad) return;
                                 OnVmEvent(new VmEventArgs(VmEventAction.InitialLoading,true));
@@ -320,12 +320,12 @@ namespace XAMLIconStudio.ViewModel {
                         // Any style outside the picked folder has its folder path corrected before
                         // its items are loaded.
                         if (string.IsNullOrEmpty(this.XamlDirectory) || currentStyle != this.XamlDirectory) {
-                            currentStyle = Extension.AppendStyleSuffix(1,currentStyle);
+                            currentStyle = Extension.GetParentDirectory(1,currentStyle);
                         }
 
                         bool getItemFirst = true;
                         foreach (var s in IconItemFileLoader.GetIconItemDirectories(currentStyle)) {
-                            uiScheduler.Invoke(DispatcherPriority.Normal, new Action(() => {
+                            uiDispatcher.Invoke(DispatcherPriority.Normal, new Action(() => {
                                 if (load != _itemsLoad) return;
                                 this.Items.Add(s);
                                 if (getItemFirst) {
@@ -338,7 +338,7 @@ namespace XAMLIconStudio.ViewModel {
                     } catch (Exception exc) {
                         logger.Error("", exc);
                     }finally  {
-                        uiScheduler.Invoke(DispatcherPriority.Normal,
+                        uiDispatcher.Invoke(DispatcherPriority.Normal,
                             new Action(() => {
                                 OnVmEvent(new VmEventArgs(VmEventAction.InitialLoading, false));
                             })

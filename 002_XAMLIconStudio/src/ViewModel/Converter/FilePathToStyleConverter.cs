@@ -15,7 +15,7 @@ namespace XAMLIconStudio.ViewModel.Converter {
             // The folder one level up, the style of a theme folder, is named unless a checked path
             // is given and it equals this directory.
             if(string.IsNullOrEmpty(checkedItemFilePath) || checkedItemFilePath != dir) {
-                dir = Extension.AppendStyleSuffix(1, dir);
+                dir = Extension.GetParentDirectory(1, dir);
             }
 
             // Only the last path segment is returned, e.g. "C:\Icons\a.svg" with checked path
