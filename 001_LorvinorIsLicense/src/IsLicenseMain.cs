@@ -187,7 +187,7 @@ namespace Lorvinor.IsLicense
 
         public event NewVersionDetectedEventHandler NewVersionDetected;
 
-        private void IsNewVersionAvailableinternal(NewVersionDetectedEventArgs args)
+        private void OnNewVersionDetected(NewVersionDetectedEventArgs args)
         {
             if (NewVersionDetected == null)
             {
@@ -219,7 +219,7 @@ namespace Lorvinor.IsLicense
 
                         dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {
-                                IsNewVersionAvailableinternal(new NewVersionDetectedEventArgs(updateInfo));
+                                OnNewVersionDetected(new NewVersionDetectedEventArgs(updateInfo));
                             }));
                     }
                     catch (Exception ex)
@@ -238,16 +238,16 @@ namespace Lorvinor.IsLicense
 
             string updateUrl = String.Empty;
             string updateNotes = String.Empty;
-            string QlmVersion = String.Empty;
+            string qlmVersion = String.Empty;
 
-            string response = this.licenseValidator.QlmLicense.GetLatestVersion("IS", QlmProductId, QlmMajorVersion, QlmMinorVersion, ref updateUrl, ref updateNotes, ref QlmVersion);
+            string response = this.licenseValidator.QlmLicense.GetLatestVersion("IS", QlmProductId, QlmMajorVersion, QlmMinorVersion, ref updateUrl, ref updateNotes, ref qlmVersion);
 
-            var Qlmver = new Version(response);
+            var latestVersion = new Version(response);
             var updateInfo = new UpdateInfo();
 
-            if (Qlmver > ver)
+            if (latestVersion > ver)
             {
-                updateInfo.Response = Qlmver.ToString();
+                updateInfo.Response = latestVersion.ToString();
                 updateInfo.DownloadUrl = updateUrl;
                 updateInfo.CurrentVersion = ver.ToString();
                 updateInfo.NewVersionFound = true;
