@@ -51,7 +51,7 @@ namespace XAMLIconStudio.View
             size.Width = size.Width - this.ReservedSpace;
 
             // Calc the distance between the Ticks
-            double tickDistance = size.Width * 1 / (this.Maximum - this.Minimum);
+            double tickDistance = size.Width / scopeDifference;
 
             // Runs Maximum - Minimum + 1 times. E.g. Minimum 0, Maximum 4, ActualWidth 210,
             // ReservedSpace 10: tickDistance 50, labels centred at x 5, 55, 105, 155, 205.
@@ -81,8 +81,8 @@ namespace XAMLIconStudio.View
             if (TickPlacement != TickPlacement.None)
             {
                 // Shifts the ticks 4 units down, below the labels drawn at y -10.
-                var matrixTransform = new TranslateTransform(0, 4);
-                dc.PushTransform(matrixTransform);
+                var translateTransform = new TranslateTransform(0, 4);
+                dc.PushTransform(translateTransform);
                 base.OnRender(dc);
             }
         }

@@ -65,9 +65,9 @@ namespace XAMLIconStudio.ViewModel.Converter {
                     var name = themeDirectory.Substring(themeDirectory.LastIndexOf(@"\") + 1);
                     cap.Content = name;
                     // Only the first matching file is shown as the preview here.
-                    var els = Directory.GetFiles(themeDirectory, Extension.SupportedIconFileExtension);
-                    if(els.Length > 0) {
-                        addIcon(iconsPanel, els[0], iconSize);
+                    var iconFiles = Directory.GetFiles(themeDirectory, Extension.SupportedIconFileExtension);
+                    if(iconFiles.Length > 0) {
+                        addIcon(iconsPanel, iconFiles[0], iconSize);
                     }
                 }
             } catch(Exception ex) {
@@ -91,8 +91,8 @@ namespace XAMLIconStudio.ViewModel.Converter {
         /// Icons whose Viewbox is null are skipped.
         /// </summary>
         private void addIcon(StackPanel panel, string iconFilePath, double iconSize) {
-            IconItem ii = new IconItem(iconFilePath);
-            Viewbox vb = ii.Viewbox;
+            IconItem iconItem = new IconItem(iconFilePath);
+            Viewbox vb = iconItem.Viewbox;
             if(vb != null) {
                 vb.Width = iconSize;
                 vb.Height = iconSize;
