@@ -377,7 +377,7 @@ namespace XAMLIconStudio.Utilities
             return null;
         }
 
-        private static bool IsOutsideApplicationDirectories(string directoryPath)
+        private static bool IsNotApplicationDirectory(string directoryPath)
         {
             return !directoryPath.EndsWith(CustomApplicationDir) && !directoryPath.EndsWith(DefaultApplicationFilesDirPath);
         }
